@@ -1,0 +1,15 @@
+// Stands in for NGUI's UIInput: the typed value and how it is shown.
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+    public enum InputType
+    {
+        Standard,
+        AutoCorrect,
+        Password,
+    }
+
+    public string value = string.Empty;
+    public InputType inputType = InputType.Standard;
+}
