@@ -65,7 +65,7 @@ namespace Eldeto.Common
                     case 38: OnMsgHallLock(obj); break;
                     case 39: OnMsgYourGameData22(obj); isHandled = true; break;
                     case 42: OnMsgHallServerInfo21(obj); isHandled = true; break;
-                    case 40: { this.OnMsgHallUserData22(obj); isHandled = true;}break;
+                    case 40: { this.OnMsgHallUserData22(ref obj); isHandled = true;}break;
                     case 48: OnMsgHallRequestType(obj); break;
                     case 50: OnMsgHallHintMsgEx(obj); isHandled = true; break;
                     case 66: OnMsgHallHintMsg(obj); isHandled = true; break;
@@ -631,6 +631,9 @@ namespace Eldeto.Common
             if (HallLogic.DictNormalRoom.ContainsKey(serverid))
             {
                 ServerRoom sr = HallLogic.DictNormalRoom[serverid];
+                LastRoom = sr;
+                this.m_GameSvrId = serverid;
+                HallLogic.m_selfinfo.dwServerID = serverid;
                 return this.SendConnetGS(sr.dwIP, sr.dwPort, GameId);
             }
 
@@ -708,7 +711,7 @@ namespace Eldeto.Common
             
         }
 
-        void OnMsgHallUserData22(object obj)
+        void OnMsgHallUserData22(ref object obj)
         {
             var ncobj = (WPServer_Hall_UserData22)obj;
 
@@ -721,6 +724,8 @@ namespace Eldeto.Common
             {
                 table.Add(item._userID, item);
             }
+            // The scenes read this message as the table of users by _userID.
+            obj = table;
 
             // items[0] throws on an empty list. The first entry is assumed to be the local user.
             var node = items[0];
