@@ -1,0 +1,6 @@
+using UnityEngine;
+
+/// <summary>The object the platform SDK calls back on when the player switches accounts.</summary>
+public class AccountSwitcher : MonoBehaviour
+{
+}
