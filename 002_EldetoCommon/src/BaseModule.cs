@@ -49,6 +49,11 @@ namespace Eldeto.Common
         public void DoTaskLogin(string name, string psw, bool needRegister, string bindcode, bool pswEncrypted)
         {
             m_loginRet = null;
+            // An earlier third-party login's MD5 would otherwise go with this account's re-logins.
+            if (!pswEncrypted)
+            {
+                m_password_md5 = string.Empty;
+            }
             m_loginPending = ConnectHall();
             m_packer.SendMsg(new WPServer_Login
             {
@@ -112,7 +117,7 @@ namespace Eldeto.Common
                     UserId = userData._userID;
                     m_packer.Enqueue(1, 2, new SCMLoginResult { Success = true, LoginRet = m_loginRet, UserData = userData });
                 }
-                else if (obj is SCMDisconnectOrHeartMissed)
+                else if (obj is SCMDisconnectOrHeartMissed && ((SCMDisconnectOrHeartMissed)obj).IsError)
                 {
                     m_loginPending = false;
                     m_packer.Enqueue(1, 252, new SCMTaskResult(1, 0, false, string.Empty));
