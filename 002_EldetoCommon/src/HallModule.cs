@@ -405,6 +405,8 @@ namespace Eldeto.Common
 
             this.m_GameSvrId = msgSvr.wServerid;
             this.m_GameSvrId_OK = this.m_GameSvrId;
+            LastRoom = HallLogic.GetRoomById(msgSvr.wServerid);
+            HallLogic.m_selfinfo.dwServerID = msgSvr.wServerid;
             SendConnetGS(msgSvr.dwIP, msgSvr.wPort, this.GameId);
         }
 
