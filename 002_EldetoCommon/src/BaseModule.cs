@@ -40,7 +40,7 @@ namespace Eldeto.Common
             return true;
         }
 
-        private bool ConnectHall()
+        internal bool ConnectHall()
         {
             return m_packer.Connect(Pub.CurrentIpPort.Ip, Pub.CurrentIpPort.Port);
         }

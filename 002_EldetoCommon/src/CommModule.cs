@@ -15,6 +15,7 @@ namespace Eldeto.Common
         public static readonly CommModule Singleton = new CommModule();
 
         private static readonly HallModule s_hall = HallModule.Singleton;
+        private static readonly ModuleLogger s_log = new ModuleLogger("CommModule");
         private static readonly List<UiMsgHandler> s_staticHandlers = new List<UiMsgHandler>();
         private UiMsgHandler m_uiHandler;
 
@@ -94,12 +95,12 @@ namespace Eldeto.Common
         public static void Reconnect()
         {
             SyComPacker.Singleton.Close();
-            SyComPacker.Singleton.Connect(Pub.CurrentIpPort.Ip, Pub.CurrentIpPort.Port);
+            s_hall.ConnectHall();
         }
 
         public static void LogTime(string format, params object[] args)
         {
-            UnityEngine.Debug.Log(DateTime.Now.ToString("HH:mm:ss.fff ") + (args.Length == 0 ? format : string.Format(format, args)));
+            s_log.LogTime(format, args);
         }
     }
 }

@@ -251,7 +251,7 @@ namespace Eldeto.Common
                     ReadFully(conn.Stream, head);
                     byte[] body = new byte[BitConverter.ToUInt16(head, 0)];
                     ReadFully(conn.Stream, body);
-                    if (s_types.ContainsKey(head[2] << 8 | head[3]) && s_types[head[2] << 8 | head[3]] == typeof(WPServer_HeartBeat))
+                    if ((head[2] << 8 | head[3]) == s_ids[typeof(WPServer_HeartBeat)])
                     {
                         m_heartBeatAnswered = true;
                         continue;

@@ -6,8 +6,6 @@ public class UIInput : MonoBehaviour
     public enum InputType
     {
         Standard,
-        AutoCorrect,
-        Password,
     }
 
     public string value = string.Empty;

@@ -53,18 +53,6 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        public T GetComponent<T>() where T : MonoBehaviour
-        {
-            foreach (MonoBehaviour c in components)
-            {
-                if (c is T)
-                {
-                    return (T)c;
-                }
-            }
-            return null;
-        }
-
         public void SendMessage(string methodName)
         {
             SendMessage(methodName, null);
