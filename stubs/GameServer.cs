@@ -2,7 +2,7 @@
 // loopback address and port given by its caller. It keeps accounts and a few rooms in memory,
 // answers each request the client sends with the replies the client waits for, computed from the
 // request, and can send any frame on its own for the messages a server pushes. It writes every
-// reply field by field itself, in the wire format of DESIGN.md.
+// reply field by field itself, each frame [ushort body length][byte idMain][byte idSub][body], little-endian.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -273,7 +273,7 @@ public class GameServer
                 break;
             case 2: // login
             {
-                string name = ReadStr(r, 32), password = ReadStr(r, 33);
+                string name = ReadStr(r, 37), password = ReadStr(r, 33);
                 bool md5 = r.ReadBoolean(), needRegister = r.ReadBoolean();
                 Account account;
                 if (!Accounts.TryGetValue(name, out account) && needRegister)
@@ -297,7 +297,7 @@ public class GameServer
             case 3: // third-party login: the token (special input) names the account
             {
                 r.ReadUInt16();
-                ReadStr(r, 32 + 33 + 16);
+                ReadStr(r, 37 + 33 + 16);
                 string token = ReadStr(r, 256);
                 Account account;
                 if (!Tokens.TryGetValue(token, out account))
@@ -307,14 +307,14 @@ public class GameServer
                 }
                 Reply(session, 3, 15, (byte)0, Str("{\"token\":\"" + token + "\",\"uid\":" + account.Id + "}", 256));
                 Reply(session, 3, 14, (byte)0, Str(account.NickName, 256));
-                Reply(session, 3, 13, (byte)0, Str(account.Name, 32), Str(Md5(account.Password), 33));
+                Reply(session, 3, 13, (byte)0, Str(account.Name, 37), Str(Md5(account.Password), 33));
                 LoginOk(session, account);
                 break;
             }
             case 4: // quick register
             {
                 ReadStr(r, 32);
-                string name = ReadStr(r, 32), nick = ReadStr(r, 32), password = ReadStr(r, 33);
+                string name = ReadStr(r, 37), nick = ReadStr(r, 37), password = ReadStr(r, 33);
                 if (Accounts.ContainsKey(name))
                 {
                     Reply(session, 5, 10, 1, Str("该账号已被注册", 256));
@@ -383,13 +383,13 @@ public class GameServer
         Reply(session, 3, 33, list.ToArray());
         Reply(session, 3, 79, listEx.ToArray());
         byte[] serial = Str(Md5(account.Name).Substring(0, 15), 16);
-        Reply(session, 3, 7, account.Id, account.Id + 500000, account.ServerId, (byte)1, serial, (ushort)0, (byte)0, (byte)0, Str(account.NickName, 32));
+        Reply(session, 3, 7, account.Id, account.Id + 500000, account.ServerId, (byte)1, serial, (ushort)0, (byte)0, (byte)0, Str(account.NickName, 37));
     }
 
     private void HallLogin(Session session, BinaryReader r)
     {
         Account account = FindById(r.ReadUInt32());
-        r.ReadBytes(4 + 4 + 32);
+        r.ReadBytes(4 + 4 + 37);
         string password = ReadStr(r, 33), md5 = ReadStr(r, 33);
         Room room = session.Room;
         if (account == null || room == null || (md5.Length > 0 ? md5 != Md5(account.Password) : password != account.Password))

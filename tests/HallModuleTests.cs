@@ -89,9 +89,9 @@ public class HallModuleTests
     {
         var a = Host.Login();
         var proxied = Host.Server.AddAccount(Host.NewName(), "pw123456", "proxied");
-        Send(3, 13, (byte)0, Str(proxied.Name, 32), Str(Md5, 33));
+        Send(3, 13, (byte)0, Str(proxied.Name, 37), Str(Md5, 33));
         Sync();
-        Assert.Equal(Bytes(Str(proxied.Name, 32), Str(Md5, 33), true), ReLogin()[..66]);
+        Assert.Equal(Bytes(Str(proxied.Name, 37), Str(Md5, 33), true), ReLogin()[..71]);
 
         var items = Host.Capture();
         Hall.UserLogin(a.Name, "wrong");
@@ -311,12 +311,12 @@ public class HallModuleTests
         Send(8, 81, 0, Str(Md5, 33));
         Send(5, 41, 1, Str("bad", 33));
         Sync();
-        Assert.Equal(Bytes(Str(Md5, 33), true), ReLogin()[32..66]);
+        Assert.Equal(Bytes(Str(Md5, 33), true), ReLogin()[37..71]);
 
         a.Password = "pw654321";
         Send(5, 41, 0, Str(GameServer.Md5(a.Password), 33));
         Sync();
-        Assert.Equal(Bytes(Str(GameServer.Md5(a.Password), 33), true), ReLogin()[32..66]);
+        Assert.Equal(Bytes(Str(GameServer.Md5(a.Password), 33), true), ReLogin()[37..71]);
     }
 
     [Fact]
@@ -348,7 +348,7 @@ public class HallModuleTests
         Assert.Equal(Bytes(a.Id, (ushort)1), Last(skip, 4, 12));
         Assert.Equal(Bytes(0u), Last(skip, 4, 16));
         Assert.Equal(Bytes((byte)1), Last(skip, 4, 11));
-        Assert.Equal(Bytes(a.Id, (byte)1, Str("login", 32), Str("nick2", 32), Str("new", 33), Str("old", 33)), Last(skip, 4, 6));
+        Assert.Equal(Bytes(a.Id, (byte)1, Str("login", 37), Str("nick2", 37), Str("new", 33), Str("old", 33)), Last(skip, 4, 6));
     }
 
     [Fact]

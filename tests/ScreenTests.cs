@@ -200,19 +200,21 @@ public class ScreenTests
     [Fact]
     public void SignUp_MakesTheAccountShowsItAndItLogsIn()
     {
-        FastRegister form = Form("player01", "Nick01", "abc123", "abc123");
+        const string Name = "张三丰张三丰张三丰张三丰", Nick = "测试昵称测试昵称测试昵称";
+        FastRegister form = Form(Name, Nick, "kungfu88", "kungfu88");
         form.gameObject.SendMessage("SubmitRegister");
         Assert.True(Host.DialogShows(TextManager.Get("modify_info_prompt4")));
         Host.Frames(() => form.mSuccessPanel.gameObject.activeSelf);
         Assert.False(DialogXlch.Instance.gameObject.activeSelf);
-        Assert.Equal("player01", form.mUsernameLabel.text);
-        Assert.Equal("abc123", form.mPasswordLabel.text);
-        Assert.Equal("player01", SelfUserInfo.Username);
-        Assert.Equal("abc123", SelfUserInfo.Password);
-        Assert.Equal("Nick01", Host.Server.Accounts["player01"].NickName);
+        Assert.Equal(Name, form.mUsernameLabel.text);
+        Assert.Equal("kungfu88", form.mPasswordLabel.text);
+        Assert.Equal(Name, SelfUserInfo.Username);
+        Assert.Equal("kungfu88", SelfUserInfo.Password);
+        Assert.Equal(Nick, Host.Server.Accounts[Name].NickName);
 
         HallModule.Singleton.UserLogin(SelfUserInfo.Username, SelfUserInfo.Password);
         Host.Frames(() => Application.loadedLevelName == "RoomChoose");
+        Assert.Equal(Nick, HallLogic.m_selfinfo.Nickname);
     }
 
     [Fact]

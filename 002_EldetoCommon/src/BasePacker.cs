@@ -55,28 +55,21 @@ namespace Eldeto.Common
 
         protected void unpackField(byte[] field) { Array.Copy(Take(field.Length), field, field.Length); }
         protected void unpackField(ref byte v) { v = Take(1)[0]; }
-        protected void unpackField(ref sbyte v) { v = (sbyte)Take(1)[0]; }
         protected void unpackField(ref bool v) { v = Take(1)[0] != 0; }
-        protected void unpackField(ref Int16 v) { v = BitConverter.ToInt16(Take(2), 0); }
         protected void unpackField(ref UInt16 v) { v = BitConverter.ToUInt16(Take(2), 0); }
         protected void unpackField(ref Int32 v) { v = BitConverter.ToInt32(Take(4), 0); }
         protected void unpackField(ref UInt32 v) { v = BitConverter.ToUInt32(Take(4), 0); }
         protected void unpackField(ref Int64 v) { v = BitConverter.ToInt64(Take(8), 0); }
-        protected void unpackField(ref UInt64 v) { v = BitConverter.ToUInt64(Take(8), 0); }
 
         /// <summary>Reads a fixed-size UTF-8 string field.</summary>
         protected void unpackField(ref string v, int size) { v = Utils.Utf8BytesToUtf8String(Take(size)); }
 
         protected void packField(byte[] v) { m_out.AddRange(v); }
         protected void packField(byte v) { m_out.Add(v); }
-        protected void packField(sbyte v) { m_out.Add((byte)v); }
         protected void packField(bool v) { m_out.Add(v ? (byte)1 : (byte)0); }
-        protected void packField(Int16 v) { m_out.AddRange(BitConverter.GetBytes(v)); }
         protected void packField(UInt16 v) { m_out.AddRange(BitConverter.GetBytes(v)); }
         protected void packField(Int32 v) { m_out.AddRange(BitConverter.GetBytes(v)); }
         protected void packField(UInt32 v) { m_out.AddRange(BitConverter.GetBytes(v)); }
-        protected void packField(Int64 v) { m_out.AddRange(BitConverter.GetBytes(v)); }
-        protected void packField(UInt64 v) { m_out.AddRange(BitConverter.GetBytes(v)); }
 
         /// <summary>Writes a string as a fixed-size UTF-8 field, cut to size and padded with 0.</summary>
         protected void packField(string v, int size)

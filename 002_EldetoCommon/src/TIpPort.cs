@@ -14,10 +14,5 @@ namespace Eldeto.Common
             int colon = first.LastIndexOf(':');
             return new TIpPort { Ip = first.Substring(0, colon), Port = int.Parse(first.Substring(colon + 1)) };
         }
-
-        public override string ToString()
-        {
-            return Ip + ":" + Port;
-        }
     }
 }

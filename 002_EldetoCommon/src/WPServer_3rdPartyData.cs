@@ -6,7 +6,7 @@ namespace Eldeto.Common
     public class WPServer_3rdPartyData_Proxy : BasePacker
     {
         public byte byState;
-        private byte[] strName = new byte[32];
+        private byte[] strName = new byte[37];
         private byte[] strPswMd5 = new byte[33];
 
         public string Name { get { return Utils.Utf8BytesToUtf8String(strName); } }

@@ -22,7 +22,7 @@ namespace Eldeto.Common
             packField(_userID);
             packField(serverID);
             packField(userID);
-            packField(Name, 32);
+            packField(Name, 37);
             packField(Password, 33);
             packField(PasswordMd5, 33);
             packField(userLogo);

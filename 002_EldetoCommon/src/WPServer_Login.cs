@@ -14,7 +14,7 @@ namespace Eldeto.Common
 
         protected override void packMsgBody()
         {
-            packField(Name, 32);
+            packField(Name, 37);
             packField(Password, 33);
             packField(PswEncrypted);
             packField(NeedRegister);
@@ -36,7 +36,7 @@ namespace Eldeto.Common
         protected override void packMsgBody()
         {
             packField(wLoginType);
-            packField(Name, 32);
+            packField(Name, 37);
             packField(Password, 33);
             packField(VerifyCode, 16);
             packField(Special, 256);
@@ -85,7 +85,7 @@ namespace Eldeto.Common
         public UInt16 wSort;
         public byte bType;
         public byte bSex;
-        private byte[] strNickName = new byte[32];
+        private byte[] strNickName = new byte[37];
 
         public string NickName { get { return Utils.Utf8BytesToUtf8String(strNickName); } }
 
@@ -128,8 +128,8 @@ namespace Eldeto.Common
         {
             packField(dwUserID);
             packField(bySex);
-            packField(LoginName, 32);
-            packField(NickName, 32);
+            packField(LoginName, 37);
+            packField(NickName, 37);
             packField(Password, 33);
             packField(OldPassword, 33);
         }

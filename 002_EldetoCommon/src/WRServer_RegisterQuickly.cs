@@ -13,8 +13,8 @@ namespace Eldeto.Common
         protected override void packMsgBody()
         {
             packField(Tgid, 32);
-            packField(UserName, 32);
-            packField(NickName, 32);
+            packField(UserName, 37);
+            packField(NickName, 37);
             packField(Password, 33);
         }
     }
