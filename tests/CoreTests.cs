@@ -73,5 +73,16 @@ public class CoreTests
         ((RootModule)HallModule.Singleton).Disconnect();
         Host.Frames(() => items.Exists(i => i.msg is SCMDisconnectOrHeartMissed));
         Assert.False(((SCMDisconnectOrHeartMissed)items.Find(i => i.msg is SCMDisconnectOrHeartMissed).msg).IsError);
+
+        Host.Login();
+        Host.OutOfReach(() =>
+        {
+            items = Host.Capture();
+            Host.Server.DropClients();
+            Host.Frames(() => Host.DialogShows("网络异常, 正在重新登录..."));
+            Assert.Equal(5, items.FindAll(i => i.msg is SCMTaskResult t && t.TaskType == 192).Count);
+            DialogXlch.Instance.ClickOK();
+            Assert.Equal("Start", UnityEngine.Application.loadedLevelName);
+        });
     }
 }

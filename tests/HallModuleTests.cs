@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Eldeto.Common;
+using UnityEngine;
 using static Eldeto.Common.HallLogic;
 using Xunit;
 
@@ -88,6 +89,15 @@ public class HallModuleTests
     public void Login_ReLoginAfterProxyDataUsesMd5AndWrongPasswordFails()
     {
         var a = Host.Login();
+        Application.LoadLevel("Test");
+        Hall.UserLogin(a.Name, Md5, "", true);
+        Host.Frames(() => Application.loadedLevelName == "RoomChoose");
+        Application.LoadLevel("Test");
+        Assert.Equal(Bytes(Str(a.Name, 37), Str(Md5, 33), true), ReLogin()[..71]);
+        Assert.Equal("RoomChoose", Application.loadedLevelName);
+        Assert.True(Hall.EnterRoom(101));
+        Host.Frames(() => CurrentRoom == DictNormalRoom[101]);
+
         var proxied = Host.Server.AddAccount(Host.NewName(), "pw123456", "proxied");
         Send(3, 13, (byte)0, Str(proxied.Name, 37), Str(Md5, 33));
         Sync();

@@ -18,6 +18,11 @@ static class Host
     public static readonly GameObject Main = MakeMain();
     private static int s_names;
 
+    // Makes the server and GameMain on Host's first use, before a test can move the address.
+    static Host()
+    {
+    }
+
     private static GameObject MakeMain()
     {
         var main = new GameObject("GameMain");
@@ -58,6 +63,23 @@ static class Host
         DialogXlch.CloseDialog();
         HintBox.Hide();
         Application.LoadLevel("Test");
+    }
+
+    /// <summary>Runs run with the hall and register servers out of reach, as with the server stopped.</summary>
+    public static void OutOfReach(Action run)
+    {
+        TIpPort hall = Pub.CurrentIpPort;
+        Pub.SetCurrentIpPort(TIpPort.Create("127.0.0.1:9"));
+        Pub.REGISTER_SERVER_PORT = 9;
+        try
+        {
+            run();
+        }
+        finally
+        {
+            Pub.SetCurrentIpPort(hall);
+            Pub.REGISTER_SERVER_PORT = hall.Port;
+        }
     }
 
     public static string NewName()

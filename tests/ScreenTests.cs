@@ -145,14 +145,14 @@ public class ScreenTests
     [Fact]
     public void LoginScreen_ConnectFailureIsRecordedAndALostLoginShowsTheNetworkText()
     {
-        PlayerPrefs.SetString("SpecialInput", string.Empty);
-        Logining("UC", string.Empty);
         StatisticsUtil.LastEvent = null;
-        Assert.False(SyComPacker.Singleton.Connect("127.0.0.1", 9));
-        Host.Frames(() => StatisticsUtil.LastEvent == "Connecting: " + (int)SocketError.ConnectionRefused);
-
-        SyComPacker.Singleton.Enqueue(1, 252, new SCMTaskResult(1, 0, false, string.Empty));
-        Host.Frames(() => Host.DialogShows(TextManager.Get("dialog_prompt3")));
+        Host.OutOfReach(() =>
+        {
+            Logining("QQ", Host.NewName());
+            Host.Frames(() => StatisticsUtil.LastEvent == "Connecting: " + (int)SocketError.ConnectionRefused);
+            Host.Frames(() => Host.DialogShows("网络异常, 正在重新登录..."));
+            Host.Frames(() => Host.DialogShows(TextManager.Get("dialog_prompt3")));
+        });
         DialogXlch.Instance.ClickOK();
         Assert.Equal("Start", Application.loadedLevelName);
     }
@@ -278,8 +278,12 @@ public class ScreenTests
         Assert.False(form.mSuccessPanel.gameObject.activeSelf);
         Assert.Equal("nick", Host.Server.Accounts[name].NickName);
 
-        SyComPacker.Singleton.Enqueue(1, 252, new SCMTaskResult(170, 1, false, string.Empty));
-        Host.Frames(() => Host.DialogShows(TextManager.Get("dialog_prompt3")));
+        Host.OutOfReach(() =>
+        {
+            form.gameObject.SendMessage("SubmitRegister");
+            Assert.True(Host.DialogShows(TextManager.Get("modify_info_prompt4")));
+            Host.Frames(() => Host.DialogShows(TextManager.Get("dialog_prompt3")));
+        });
     }
 
     [Fact]

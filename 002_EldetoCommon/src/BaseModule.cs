@@ -45,16 +45,15 @@ namespace Eldeto.Common
             return m_packer.Connect(Pub.CurrentIpPort.Ip, Pub.CurrentIpPort.Port);
         }
 
-        /// <summary>Connects to the hall and sends the login; the task ends in one SCMLoginResult.</summary>
+        /// <summary>
+        /// Connects to the hall and sends the login; the task ends in one SCMLoginResult, or, when the
+        /// connect fails or the connection drops first, in SCMTaskResult 1.
+        /// </summary>
         public void DoTaskLogin(string name, string psw, bool needRegister, string bindcode, bool pswEncrypted)
         {
-            m_loginRet = null;
-            // An earlier third-party login's MD5 would otherwise go with this account's re-logins.
-            if (!pswEncrypted)
-            {
-                m_password_md5 = string.Empty;
-            }
-            m_loginPending = ConnectHall();
+            // Re-logins and game-server logins go with this login's MD5, or with no earlier one.
+            m_password_md5 = pswEncrypted ? psw : string.Empty;
+            StartLoginTask();
             m_packer.SendMsg(new WPServer_Login
             {
                 Name = name, Password = psw, NeedRegister = needRegister, BindCode = bindcode,
@@ -64,8 +63,7 @@ namespace Eldeto.Common
 
         public void DoTaskLogin3rdParty(emLoginType3rd type, string name, string psw, string verifyCode, string special)
         {
-            m_loginRet = null;
-            m_loginPending = ConnectHall();
+            StartLoginTask();
             m_packer.SendMsg(new WPServer_Login_3rdParty
             {
                 wLoginType = (UInt16)type, Name = name, Password = psw, VerifyCode = verifyCode,
@@ -73,10 +71,28 @@ namespace Eldeto.Common
             });
         }
 
-        /// <summary>Sends a quick registration to the register server; a refusal ends in SCMTaskResult 170.</summary>
+        /// <summary>Connects for a login task; a failed connect ends it as a dropped connection does.</summary>
+        private void StartLoginTask()
+        {
+            m_loginRet = null;
+            m_loginPending = true;
+            if (!ConnectHall())
+            {
+                m_packer.Enqueue(1, 255, new SCMDisconnectOrHeartMissed(true));
+            }
+        }
+
+        /// <summary>
+        /// Sends a quick registration to the register server; a refusal, a failed connect or a drop
+        /// before the reply ends in SCMTaskResult 170 with Success false.
+        /// </summary>
         public void DoTaskRegisterQuickly(string tgid, string user, string nick, string psw)
         {
             m_registerPending = m_packer.Connect(Pub.REGISTER_SERVER_IP, Pub.REGISTER_SERVER_PORT);
+            if (!m_registerPending)
+            {
+                m_packer.Enqueue(1, 252, new SCMTaskResult(170, 0, false, string.Empty));
+            }
             m_packer.SendMsg(new WRServer_RegisterQuickly { Tgid = tgid, UserName = user, NickName = nick, Password = psw });
         }
 
@@ -123,7 +139,12 @@ namespace Eldeto.Common
                     m_packer.Enqueue(1, 252, new SCMTaskResult(1, 0, false, string.Empty));
                 }
             }
-            if (m_registerPending && obj is WRServer_RegisterQuickly_Res)
+            if (m_registerPending && obj is SCMDisconnectOrHeartMissed && ((SCMDisconnectOrHeartMissed)obj).IsError)
+            {
+                m_registerPending = false;
+                m_packer.Enqueue(1, 252, new SCMTaskResult(170, 0, false, string.Empty));
+            }
+            else if (m_registerPending && obj is WRServer_RegisterQuickly_Res)
             {
                 m_registerPending = false;
                 var res = (WRServer_RegisterQuickly_Res)obj;

@@ -41,7 +41,7 @@ namespace Eldeto.Common
         }
     }
 
-    /// <summary>1/255: the connection ended; IsError unless the client closed it.</summary>
+    /// <summary>1/255: the connection ended, or a login's connect failed; IsError unless the client closed it.</summary>
     public class SCMDisconnectOrHeartMissed
     {
         public bool IsError;
