@@ -69,8 +69,8 @@ public class HallModuleTests
         return Last(skip, 4, 2);
     }
 
-    private static byte[] Node(ushort game, ushort id, ushort users) =>
-        Bytes(game, false, id, new byte[32], users, (ushort)100, (ushort)0, 0u, 40000u + id);
+    private static byte[] Node(ushort game, ushort id, ushort users, bool match = false) =>
+        Bytes(game, match, id, new byte[32], users, (ushort)100, (ushort)0, 0u, 40000u + id);
 
     private static byte[] NodeEx(ushort id, int level, int rule, bool box, byte boxSn) => Bytes(id, level, rule, 0, box, boxSn);
 
@@ -114,12 +114,14 @@ public class HallModuleTests
     public void RoomLists_PlaceTheLoggedInUsersRooms()
     {
         Host.Login();
+        ReLogin();
         var rooms = DictNormalRoom;
-        Assert.Contains(raceserverlist, r => r.server_id == 301);
+        Assert.Single(raceserverlist, r => r.server_id == 301);
         Assert.False(rooms.ContainsKey(301));
+        Assert.Equal(new[] { rooms[101] }, AllNormalRooms[0][0]);
         Assert.Contains(rooms[102], AllNormalRooms[0][1]);
         Assert.Contains(rooms[103], AllNormalRooms[1][0]);
-        Assert.Contains(rooms[201], AllPrivateRooms[0]);
+        Assert.Equal(new[] { rooms[201] }, AllPrivateRooms[0]);
         Assert.Same(rooms[201], DictPrivateRoom[1]);
         Assert.Equal(EM_ROOM_TYPE.BOX, rooms[201].roomType);
     }
@@ -128,9 +130,7 @@ public class HallModuleTests
     public void RoomLists_KeepTheGameSortByUsersAndTakeScoreLimits()
     {
         Host.Login();
-        AllNormalRooms[2][2].Clear();
-        AllPrivateRooms[3].Clear();
-        Send(3, 33, (ushort)5, Node(1, 111, 5), Node(1, 112, 6), Node(1, 113, 3), Node(1, 114, 2), Node(2, 115, 9));
+        Send(3, 33, (ushort)6, Node(1, 111, 5), Node(1, 112, 6), Node(1, 113, 3), Node(1, 114, 2), Node(2, 115, 9), Node(1, 301, 0, true));
         Send(3, 79, (ushort)5, NodeEx(111, 3, 2, false, 0), NodeEx(112, 3, 2, false, 0), NodeEx(113, 1, 13, true, 7),
             NodeEx(114, 1, 3, true, 8), NodeEx(115, 1, 0, false, 0));
         Sync();

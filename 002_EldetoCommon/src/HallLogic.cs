@@ -65,6 +65,25 @@ namespace Eldeto.Common
             return lists;
         }
 
+        /// <summary>Forgets every room, so that a new server list fills the lists afresh.</summary>
+        public static void ClearRooms()
+        {
+            raceserverlist.Clear();
+            DictNormalRoom.Clear();
+            DictPrivateRoom.Clear();
+            foreach (var rule in AllNormalRooms)
+            {
+                foreach (var level in rule)
+                {
+                    level.Clear();
+                }
+            }
+            foreach (var rule in AllPrivateRooms)
+            {
+                rule.Clear();
+            }
+        }
+
         /// <summary>Adds the room, or replaces the one with its server id.</summary>
         public static void SafeAddRoom(ServerRoom room)
         {

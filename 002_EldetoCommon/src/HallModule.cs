@@ -536,6 +536,7 @@ namespace Eldeto.Common
         void OnMsgServerList(object obj)
         {
             WPServer_ServerListRet ncobj = (WPServer_ServerListRet)obj;
+            HallLogic.ClearRooms();
             foreach (ServerNode item in ncobj.Items)
             {
                 if (item.wGameID == GameId)
@@ -591,9 +592,8 @@ namespace Eldeto.Common
                         sr.roomType = EM_ROOM_TYPE.BOX;
                         sr.boxSn = nodeEx.bBoxSn;
 
-                        // The room is appended on every ServerListEx, so a repeated message adds
-                        // it to the private list again, while DictPrivateRoom below is keyed by
-                        // box number and just overwrites.
+                        // The room is appended here; OnMsgServerList empties the lists when a new
+                        // server list arrives, so each room of the latest list is in them once.
                         HallLogic.AllPrivateRooms[pos].Add(sr);
 
                         if (HallLogic.DictPrivateRoom.ContainsKey((int)nodeEx.bBoxSn))
