@@ -119,6 +119,20 @@ public class ScreenTests
         Check(66, "提示", GameServer.Str("提示", 256));
         Check(50, "扩展提示", 0, GameServer.Str("扩展提示", 256));
         Check(144, "网络连接断开，请重新登录！");
+
+        // A refused login shows its reason, and the platform replies after it complete nothing
+        // (the stand-in answers under its own lock, so its replies wait until the refusal is shown).
+        lock (Host.Server)
+        {
+            int skip = Logining("QQ", Host.NewName());
+            Host.Frames(() => Host.Sent(skip, 4, 3).Count == 1);
+            Host.Server.Send(3, 6, 1, 0u, GameServer.Str("登录失败[123456]", 256));
+            Host.Frames(() => Host.DialogShows("登录失败(123456)"));
+        }
+        Host.Run(150);
+        Assert.Equal(string.Empty, SelfUserInfo.Username);
+        DialogXlch.Instance.ClickOK();
+        Assert.Equal("Start", Application.loadedLevelName);
     }
 
     [Fact]

@@ -266,18 +266,17 @@ public class ClickOtherLoginBtn : MonoBehaviour
         {
             loginResult = (SCMLoginResult)item.msg;
             DebugManager.Log("result.Success XXX " + loginResult.Success);
-            receiveMsg4 = true;
             if (loginResult.Success)
             {
+                receiveMsg4 = true;
                 this.DealWithMsg();
 
                 return true;
             }
             else
             {
-                // On failure receiveMsg4 stays true but DealWithMsg is not called, so the other
-                // replies can still complete the login path; errMsgStr keeps the reason for
-                // ShowErrorDialog.
+                // On failure receiveMsg4 stays unset, so the other replies cannot complete the
+                // login; the reason is shown by ShowErrorDialog.
                 loginSuccess = 0;
                
                 errMsgStr = loginResult.ErrorInfo;
@@ -285,6 +284,7 @@ public class ClickOtherLoginBtn : MonoBehaviour
                 string part = "Other";
                 DebugManager.Log("login failed " + errMsgStr);
                 StatisticsUtil.addErrorEvent("Connecting", part);
+                ShowErrorDialog(errMsgStr);
                 return false;
             }
         }
@@ -343,7 +343,7 @@ public class ClickOtherLoginBtn : MonoBehaviour
                 Dialog.Show("网络连接断开，请重新登录！", ClickBtn);
 			}
 		}
-		else if (item.idSub == 123)
+		else if (item.idMain == 6 && item.idSub == 123)
 		{
             WPServer_Mobile_Bind_UserID ret = (WPServer_Mobile_Bind_UserID)item.msg;
 
