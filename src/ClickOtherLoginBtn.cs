@@ -228,16 +228,16 @@ public class ClickOtherLoginBtn : MonoBehaviour
                 Dialog.showResult(TextManager.Get("dialog_prompt3"), ClickDialog, false);
             }
         }
-        // The Special check must come before the Common check: the code casts Special to Common,
-        // so if Common were tested first it would catch Special replies and receiveMsg1 would
-        // never be set.
+        // The Special check must come before the Common check: Special derives from Common, so
+        // if Common were tested first it would catch Special replies and receiveMsg1 would never
+        // be set.
         if (item.msg is WPServer_3rdPartyData_Special)
         {
             result = (WPServer_3rdPartyData_Special)item.msg;
-            DebugManager.Log(" WPServer_3rdPartyData_Special  result.byState=" + ((WPServer_3rdPartyData_Common)result).byState);
-            DebugManager.Log(" WPServer_3rdPartyData_Special  result.Info=" + ((WPServer_3rdPartyData_Common)result).Info);
-            DebugManager.Log("unity callback setLoginResponse " + ((WPServer_3rdPartyData_Common)result).Info);
-            PlatformHelper.setLoginResponse(((WPServer_3rdPartyData_Common)result).Info);
+            DebugManager.Log(" WPServer_3rdPartyData_Special  result.byState=" + result.byState);
+            DebugManager.Log(" WPServer_3rdPartyData_Special  result.Info=" + result.Info);
+            DebugManager.Log("unity callback setLoginResponse " + result.Info);
+            PlatformHelper.setLoginResponse(result.Info);
             receiveMsg1 = true;
             this.DealWithMsg();
             return true;
@@ -419,8 +419,8 @@ public class ClickOtherLoginBtn : MonoBehaviour
     {
         GlobalData.CurrentUser.LoginName = proxyResult.Name;
         Props.setData(Global.CurrentUserId_uint);
-        DebugManager.Log("unity callback setLoginResponse " + ((WPServer_3rdPartyData_Common)result).Info);
-        PlatformHelper.setLoginResponse(((WPServer_3rdPartyData_Common)result).Info);
+        DebugManager.Log("unity callback setLoginResponse " + result.Info);
+        PlatformHelper.setLoginResponse(result.Info);
 
         DebugManager.LogWarning("login OK proxyResult.Name" + proxyResult.Name);
         SelfUserInfo.Username = proxyResult.Name;

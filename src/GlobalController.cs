@@ -291,7 +291,7 @@ public static class GlobalController
         // through the retry path.
         if( msg.iSvrID_InOtherGS > 0 ) {
             Dialog.Show( msg.RetInfo, ( bool state ) => {
-                ( ( RootModule )HallModule.Singleton ).Disconnect( );
+                HallModule.Singleton.Disconnect( );
                 ReLogin( msg.RetInfo, false );
             }, true );
         } else {
@@ -316,7 +316,7 @@ public static class GlobalController
 
     public static void BackToLogin( bool isok )
     {
-        ( ( RootModule )HallModule.Singleton ).Disconnect( );
+        HallModule.Singleton.Disconnect( );
         SceneManager.LoadAppScenes( "Start" );
     }
 

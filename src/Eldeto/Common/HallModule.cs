@@ -500,8 +500,8 @@ namespace Eldeto.Common
 
             WPServer_Login_UserData ret = (WPServer_Login_UserData)obj;
             Debugger.Log("userId = {0}/{1}", ret._userID, this.UserId);
-            this.m_GameSvrId = (UInt32)ret.serverID;
-            this.m_GameSvrId_OK = (UInt32)ret.serverID;
+            this.m_GameSvrId = ret.serverID;
+            this.m_GameSvrId_OK = ret.serverID;
 
             // A serverID of 0 means the user is not in a room, so CurrentRoom is left untouched.
             if (ret.serverID > 0)
@@ -509,11 +509,11 @@ namespace Eldeto.Common
                 HallLogic.CurrentRoom = HallLogic.GetRoomById((int)ret.serverID);
             }
 
-            HallLogic.m_selfinfo.dwUserID = (UInt32)ret._userID;
-            HallLogic.UserDataEx.userData.dwUserId = (UInt32)ret._userID;
+            HallLogic.m_selfinfo.dwUserID = ret._userID;
+            HallLogic.UserDataEx.userData.dwUserId = ret._userID;
             // _userID is the fixed account id; userID is kept apart as the dynamic id sent back in
             // SendLoginGS.
-            HallLogic.m_selfinfo.dwDynamicUserID = (UInt32)ret.userID;
+            HallLogic.m_selfinfo.dwDynamicUserID = ret.userID;
 
             HallLogic.m_selfinfo.byUserLogo = ret.userLogo;
             // Exactly 16 bytes are copied. Both the source and the target array must hold at least
@@ -571,16 +571,16 @@ namespace Eldeto.Common
             {
                 Debugger.Log("server list ex {0}==={1}, rule={2}, level={3}", nodeEx.wServerID, nodeEx.Level, nodeEx.NNRuleID, nodeEx.Level);
                 
-                if (HallLogic.DictNormalRoom.ContainsKey((int)nodeEx.wServerID))
+                if (HallLogic.DictNormalRoom.ContainsKey(nodeEx.wServerID))
                 {
-                    ServerRoom sr = HallLogic.DictNormalRoom[(int)nodeEx.wServerID];
+                    ServerRoom sr = HallLogic.DictNormalRoom[nodeEx.wServerID];
                     sr.FieldType = nodeEx.FieldType;
                     sr.nnRuleID = nodeEx.NNRuleID;
 
                     // pos indexes the per-rule room buckets. Box rules numbered 10 and up are
                     // moved back down, so rule 12 goes to bucket 2. pos must stay inside the range
                     // of AllPrivateRooms and AllNormalRooms.
-                    int pos = (int)nodeEx.nnRuleId;
+                    int pos = nodeEx.nnRuleId;
 
                     if (nodeEx.IsBox == true)
                     {
@@ -596,13 +596,13 @@ namespace Eldeto.Common
                         // server list arrives, so each room of the latest list is in them once.
                         HallLogic.AllPrivateRooms[pos].Add(sr);
 
-                        if (HallLogic.DictPrivateRoom.ContainsKey((int)nodeEx.bBoxSn))
+                        if (HallLogic.DictPrivateRoom.ContainsKey(nodeEx.bBoxSn))
                         {
-                            HallLogic.DictPrivateRoom[(int)nodeEx.bBoxSn] = sr;
+                            HallLogic.DictPrivateRoom[nodeEx.bBoxSn] = sr;
                         }
                         else
                         {
-                            HallLogic.DictPrivateRoom.Add((int)nodeEx.bBoxSn, sr);
+                            HallLogic.DictPrivateRoom.Add(nodeEx.bBoxSn, sr);
                         }
                     }
                     else
@@ -871,7 +871,7 @@ namespace Eldeto.Common
         {
             var ncobj = new WPServer_Get_JettonMoney();
             ncobj.dwUserID = HallLogic.m_selfinfo.dwUserID;
-            ncobj.wGameID = (ushort)GameId;
+            ncobj.wGameID = GameId;
             return SendMsg(ncobj, 100);
         }
 
@@ -917,7 +917,7 @@ namespace Eldeto.Common
         public bool SendGetGameUserNum()
         {
             WPServer_Req_GameUser_Num ncobj = new WPServer_Req_GameUser_Num();
-            ncobj.wGameID = (ushort)GameId;
+            ncobj.wGameID = GameId;
             return SendMsg(ncobj, 100);
         }
 
@@ -1166,7 +1166,7 @@ namespace Eldeto.Common
         internal void onRespExtraInfo(object obj)
         {
             var node = (WP_WPServer_RespExtraInfo)obj;
-            if (node.userID == (long)HallLogic.m_selfinfo.dwUserID)
+            if (node.userID == HallLogic.m_selfinfo.dwUserID)
             {
                 HallLogic.m_selfinfo.mHonor = (int)node.i64Honour;
             }
@@ -1175,7 +1175,7 @@ namespace Eldeto.Common
         internal void onPswChangeResp(object obj)
         {
             WPServer_PSWChange_Resp node = (WPServer_PSWChange_Resp)obj;
-            if (node.iUserID == (long)HallLogic.m_selfinfo.dwUserID)
+            if (node.iUserID == HallLogic.m_selfinfo.dwUserID)
             {
                 HallLogic.PswChanged = node.isChanged;
             }
