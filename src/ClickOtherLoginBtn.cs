@@ -22,7 +22,7 @@ public class ClickOtherLoginBtn : MonoBehaviour
     void Start()
     {
 		common = CommModule.Singleton;
-		common.RegUiMsgHandler(UIhandleMessage);
+		common.RegUiMsgHandler(UIHandleMessage);
         DebugManager.Log(">>> loginType  " + (ushort)GlobalData.getChannelTypeIntValue(GlobalData.PlatformName));
         DebugManager.Log(">>> logining Start");
 
@@ -106,11 +106,11 @@ public class ClickOtherLoginBtn : MonoBehaviour
     SCMLoginResult loginResult;
 
     private int loginState = 0;
-    WPServer_3rdPartyData_Special result;
-    bool receiveMsg1 = false,
-        receiveMsg2 = false,
-        receiveMsg3 = false,
-        receiveMsg4 = false;
+    WPServer_3rdPartyData_Special specialResult;
+    bool receivedSpecial = false,
+        receivedCommon = false,
+        receivedProxy = false,
+        receivedLoginResult = false;
 
     /// <summary>
     /// 登陆中，调整loading字样和点的位置
@@ -212,7 +212,7 @@ public class ClickOtherLoginBtn : MonoBehaviour
         }
     }
 
-	private bool UIhandleMessage(MsgItem item)
+	private bool UIHandleMessage(MsgItem item)
 	{
         DebugManager.Log(" item -0---------------- " + item.msg + "   loginSuccess = " + loginSuccess);
         if (item.msg is SCMTaskResult)
@@ -229,16 +229,16 @@ public class ClickOtherLoginBtn : MonoBehaviour
             }
         }
         // The Special check must come before the Common check: Special derives from Common, so
-        // if Common were tested first it would catch Special replies and receiveMsg1 would never
-        // be set.
+        // if Common were tested first it would catch Special replies and receivedSpecial would
+        // never be set.
         if (item.msg is WPServer_3rdPartyData_Special)
         {
-            result = (WPServer_3rdPartyData_Special)item.msg;
-            DebugManager.Log(" WPServer_3rdPartyData_Special  result.byState=" + result.byState);
-            DebugManager.Log(" WPServer_3rdPartyData_Special  result.Info=" + result.Info);
-            DebugManager.Log("unity callback setLoginResponse " + result.Info);
-            PlatformHelper.setLoginResponse(result.Info);
-            receiveMsg1 = true;
+            specialResult = (WPServer_3rdPartyData_Special)item.msg;
+            DebugManager.Log(" WPServer_3rdPartyData_Special  result.byState=" + specialResult.byState);
+            DebugManager.Log(" WPServer_3rdPartyData_Special  result.Info=" + specialResult.Info);
+            DebugManager.Log("unity callback setLoginResponse " + specialResult.Info);
+            PlatformHelper.setLoginResponse(specialResult.Info);
+            receivedSpecial = true;
             this.DealWithMsg();
             return true;
         }        
@@ -248,7 +248,7 @@ public class ClickOtherLoginBtn : MonoBehaviour
             DebugManager.Log(" WPServer_3rdPartyData_Common  result.byState=" + commonResult.byState);
             DebugManager.Log(" WPServer_3rdPartyData_Common  result.Info=" + commonResult.Info);
 
-            receiveMsg2 = true;
+            receivedCommon = true;
             this.DealWithMsg();
             return true;
         }
@@ -258,7 +258,7 @@ public class ClickOtherLoginBtn : MonoBehaviour
             DebugManager.Log("WPServer_3rdPartyData_Proxy  result.byState=" + proxyResult.byState);
             DebugManager.Log("WPServer_3rdPartyData_Proxy  PswMd5=" + (string.IsNullOrEmpty(proxyResult.PswMd5) ? "empty" : "******") + "   name=" + proxyResult.Name);
             
-            receiveMsg3 = true;
+            receivedProxy = true;
             this.DealWithMsg();
             return true;
         }        
@@ -268,22 +268,21 @@ public class ClickOtherLoginBtn : MonoBehaviour
             DebugManager.Log("result.Success XXX " + loginResult.Success);
             if (loginResult.Success)
             {
-                receiveMsg4 = true;
+                receivedLoginResult = true;
                 this.DealWithMsg();
 
                 return true;
             }
             else
             {
-                // On failure receiveMsg4 stays unset, so the other replies cannot complete the
-                // login; the reason is shown by ShowErrorDialog.
+                // On failure receivedLoginResult stays unset, so the other replies cannot complete
+                // the login; the reason is shown by ShowErrorDialog.
                 loginSuccess = 0;
                
                 errMsgStr = loginResult.ErrorInfo;
 
-                string part = "Other";
                 DebugManager.Log("login failed " + errMsgStr);
-                StatisticsUtil.addErrorEvent("Connecting", part);
+                StatisticsUtil.addErrorEvent("Connecting", "Other");
                 ShowErrorDialog(errMsgStr);
                 return false;
             }
@@ -398,7 +397,7 @@ public class ClickOtherLoginBtn : MonoBehaviour
     {
         // Replies can arrive in any order; only when all four flags are set does the login finish,
         // and each later reply calls this again, so dealWithLoginMsg can run more than once.
-        if (receiveMsg1 && receiveMsg2 && receiveMsg3 && receiveMsg4)
+        if (receivedSpecial && receivedCommon && receivedProxy && receivedLoginResult)
         {
 
             dealWithLoginMsg();
@@ -412,15 +411,15 @@ public class ClickOtherLoginBtn : MonoBehaviour
     }
 
     /// <summary>
-    /// Needs result, commonResult-era data, proxyResult and loginResult all set, which DealWithMsg
-    /// guarantees; a null here means a flag was set without its field.
+    /// Needs specialResult, proxyResult and loginResult all set, which DealWithMsg guarantees; a
+    /// null here means a flag was set without its field.
     /// </summary>
     private bool dealWithLoginMsg()
     {
         GlobalData.CurrentUser.LoginName = proxyResult.Name;
         Props.setData(Global.CurrentUserId_uint);
-        DebugManager.Log("unity callback setLoginResponse " + result.Info);
-        PlatformHelper.setLoginResponse(result.Info);
+        DebugManager.Log("unity callback setLoginResponse " + specialResult.Info);
+        PlatformHelper.setLoginResponse(specialResult.Info);
 
         DebugManager.LogWarning("login OK proxyResult.Name" + proxyResult.Name);
         SelfUserInfo.Username = proxyResult.Name;

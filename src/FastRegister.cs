@@ -88,7 +88,7 @@ public class FastRegister : MonoBehaviour
         // Length is counted by StringUtil.getStrBytesCount, not characters, so wide characters
         // count more toward the 4 to 24 range.
         int username_length = StringUtil.getStrBytesCount(strUserName);
-        if (username_length < 4 || username_length > 24 || !System.Text.RegularExpressions.Regex.IsMatch(strUserName, regex_name))
+        if (username_length < 4 || username_length > 24 || !Regex.IsMatch(strUserName, regex_name))
         {
 			Dialog.Show( TextManager.Get("register_username_error"), ClickDialog );
 			return;
@@ -106,7 +106,7 @@ public class FastRegister : MonoBehaviour
             return;
         }
         int nickname_length = StringUtil.getStrBytesCount(strNickName);
-        if (nickname_length < 4 || nickname_length > 24 || !System.Text.RegularExpressions.Regex.IsMatch(strNickName, regex_name))
+        if (nickname_length < 4 || nickname_length > 24 || !Regex.IsMatch(strNickName, regex_name))
         {
             Dialog.Show(TextManager.Get("register_nickname_error"), ClickDialog);
             return;
@@ -132,7 +132,7 @@ public class FastRegister : MonoBehaviour
 			return;
 		}
 		
-		Regex reg_password = new Regex("(^[_A-Za-z0-9]*$)");
+		Regex reg_password = new Regex(regex_password);
         int password_length = strPassword.Length;
 		// Password length is plain characters, 6 to 16, letters, digits and underscore only.
 		if( password_length < 6 || password_length > 16 || !reg_password.IsMatch(strPassword) )
@@ -182,9 +182,9 @@ public class FastRegister : MonoBehaviour
 	{
         if (item.idMain == 5 && item.idSub == 10)
         {
-            WRServer_RegisterQuickly_Res res1 = (WRServer_RegisterQuickly_Res)item.msg;
-            DebugManager.Log("UIHandleMessage--------success" + res1.Success);
-            if (res1.Success)
+            WRServer_RegisterQuickly_Res res = (WRServer_RegisterQuickly_Res)item.msg;
+            DebugManager.Log("UIHandleMessage--------success" + res.Success);
+            if (res.Success)
             {
                 DialogXlch.CloseDialog();
                 mSuccessPanel.gameObject.SetActive(true);

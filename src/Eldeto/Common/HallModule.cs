@@ -721,7 +721,7 @@ namespace Eldeto.Common
 
             // Hashtable.Add throws on a duplicate _userID, so every user id in the list must
             // appear only once.
-            Hashtable table = new System.Collections.Hashtable();
+            Hashtable table = new Hashtable();
             foreach (var item in items)
             {
                 table.Add(item._userID, item);
