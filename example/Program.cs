@@ -79,7 +79,7 @@ public static class Program
         {
             Console.WriteLine("  room " + room.server_id + " " + room.name + " users " + room.users + (room.roomType == EM_ROOM_TYPE.BOX ? " (box " + room.boxSn + ")" : ""));
         }
-        ((RootModule)HallModule.Singleton).Disconnect();
+        HallModule.Singleton.Disconnect();
 
         // The third-party login screen, signed in through the platform as QQ.
         Application.LoadLevel("Logining");

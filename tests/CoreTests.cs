@@ -70,7 +70,7 @@ public class CoreTests
 
         Host.Login();
         items = Host.Capture();
-        ((RootModule)HallModule.Singleton).Disconnect();
+        HallModule.Singleton.Disconnect();
         Host.Frames(() => items.Exists(i => i.msg is SCMDisconnectOrHeartMissed));
         Assert.False(((SCMDisconnectOrHeartMissed)items.Find(i => i.msg is SCMDisconnectOrHeartMissed).msg).IsError);
 

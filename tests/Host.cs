@@ -56,7 +56,7 @@ static class Host
     /// <summary>Closed connection, nothing queued or shown, no screen handler, scene "Test".</summary>
     public static void Reset()
     {
-        ((RootModule)HallModule.Singleton).Disconnect();
+        HallModule.Singleton.Disconnect();
         MsgCmdManager.Singleton.Stop();
         CommModule.ClearMsgQueue();
         CommModule.Singleton.RegUiMsgHandler(null);

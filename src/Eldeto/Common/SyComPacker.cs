@@ -370,10 +370,7 @@ namespace Eldeto.Common
 
         public void ClearQueue()
         {
-            MsgItem item;
-            while (m_queue.TryDequeue(out item))
-            {
-            }
+            m_queue.Clear();
         }
     }
 }
